@@ -1,0 +1,7 @@
+public enum TutorialID {
+	Intro,
+	Prestige
+}
+
+public class PlayerModel : Singleton<PlayerModel> {
+}

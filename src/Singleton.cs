@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour {
+	private static T _instance;
+
+	public static T instance {
+		get {
+			if (_instance == null) {
+				_instance = new GameObject(typeof(T).Name).AddComponent<T>();
+			}
+			return _instance;
+		}
+	}
+}
