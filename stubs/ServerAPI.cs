@@ -1,7 +1,8 @@
 // Stand-in for the game's server (a game's server is not rebuilt): answers at once through the
 // callback, from a JSON data file, stubs/server/server.json beside the program by default; the
 // SERVER_DATA_FILE environment variable or ServerAPI.dataFile points it at another. Posts give
-// their age in minutes from the moment the data is loaded; a negative age is a future post.
+// their age in minutes from the moment the data is loaded; a negative age is a future post. Clan
+// posts go only to a player in a clan, as ClanModel holds it.
 using System;
 using System.Collections.Generic;
 using System.IO;

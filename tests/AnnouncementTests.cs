@@ -5,9 +5,14 @@ using Xunit;
 
 public class AnnouncementTests : GameTest {
 	[Fact]
-	public void StartPullsTheSampleAnnouncements() {
+	public void StartClearsTheImageCacheAndPullsTheSampleAnnouncements() {
+		string cache = Path.Combine(Application.persistentDataPath, "Announcement_Images");
+		Directory.CreateDirectory(cache);
+		File.WriteAllText(Path.Combine(cache, "old.png"), "old");
+
 		AnnouncementModel model = StartGame();
 
+		Assert.False(Directory.Exists(cache));
 		Assert.Equal(new[] { 4, 3, 2, 1 }, IDs(model));
 		AnnouncementInfo welcome = model.allAnnoucements[3];
 		Assert.Equal(AnnouncementCategory.News, welcome.category);
@@ -15,17 +20,6 @@ public class AnnouncementTests : GameTest {
 		Assert.Equal(RewardID.Diamonds, welcome.reward);
 		Assert.Equal(50, welcome.rewardAmount);
 		Assert.Equal(4, model.newAnnouncementsCount);
-	}
-
-	[Fact]
-	public void FreshInstallClearsTheImageCache() {
-		string cache = Path.Combine(Application.persistentDataPath, "Announcement_Images");
-		Directory.CreateDirectory(cache);
-		File.WriteAllText(Path.Combine(cache, "old.png"), "old");
-
-		StartGame();
-
-		Assert.False(Directory.Exists(cache));
 	}
 
 	[Fact]
