@@ -175,9 +175,7 @@ public class AnnouncementTests : GameTest {
 	[Fact]
 	public void CollectOfAPostThatTheServerPaidShowsANotification() {
 		StartGame().CreateAnnouncementPanel().listItems[3].collectButton.SimulateClick();
-		foreach (GameObject gameObject in Object.FindObjectsOfType<GameObject>()) {
-			Object.Destroy(gameObject);
-		}
+		DestroyAll();
 		AnnouncementModel model = StartGame();
 
 		AnnouncementListItem welcome = model.CreateAnnouncementPanel().listItems[3];

@@ -15,9 +15,7 @@ public abstract class GameTest {
 	protected StringWriter log = new StringWriter();
 
 	protected GameTest() {
-		foreach (GameObject gameObject in UnityEngine.Object.FindObjectsOfType<GameObject>()) {
-			UnityEngine.Object.Destroy(gameObject);
-		}
+		DestroyAll();
 		Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
 		ServerAPI.dataFile = sampleData;
 		ServerAPI.isTeaPot = false;
@@ -25,6 +23,15 @@ public abstract class GameTest {
 		UnityEngine.Analytics.Analytics.sent.Clear();
 		GameAnalyticsSDK.GameAnalytics.sent.Clear();
 		Console.SetOut(log);
+	}
+
+	/// <summary>
+	/// Ends every live object, as a reinstall would.
+	/// </summary>
+	protected static void DestroyAll() {
+		foreach (GameObject gameObject in UnityEngine.Object.FindObjectsOfType<GameObject>()) {
+			UnityEngine.Object.Destroy(gameObject);
+		}
 	}
 
 	protected AnnouncementModel StartGame() {
