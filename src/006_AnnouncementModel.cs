@@ -53,7 +53,8 @@ public class AnnouncementModel : Singleton<AnnouncementModel>, ISavable<ISavable
 	{
 		// A lastGotTime of MinValue means nothing has ever been fetched or loaded, which is
 		// treated as a fresh install.
-		if (lastGotTime == DateTime.MinValue)
+		bool freshInstall = lastGotTime == DateTime.MinValue;
+		if (freshInstall)
 		{
 			//Our first time getting, clear out all image caches, cause this is a fresh install.
 			if (Directory.Exists(Application.persistentDataPath + "/Announcement_Images"))
@@ -65,24 +66,24 @@ public class AnnouncementModel : Singleton<AnnouncementModel>, ISavable<ISavable
 			{
 				AnnouncementUpdate(result);
 			}
-		});
 
-		if (lastGotTime == DateTime.MinValue)
-		{
-			Directory.CreateDirectory(Application.persistentDataPath + "/Announcement_Images");
-			// Tracks URLs already queued so that several announcements sharing one image start
-			// only one download.
-			List<string> locked = new List<string>();
-			foreach (AnnouncementInfo info in allAnnoucements)
+			if (freshInstall)
 			{
-				string imageURL = info.imageID;
-				if (imageURL != string.Empty && !locked.Contains(imageURL))
+				Directory.CreateDirectory(Application.persistentDataPath + "/Announcement_Images");
+				// Tracks URLs already queued so that several announcements sharing one image start
+				// only one download.
+				List<string> locked = new List<string>();
+				foreach (AnnouncementInfo info in allAnnoucements)
 				{
-					locked.Add(imageURL);
-					StartCoroutine("InitLoad", imageURL);
+					string imageURL = info.imageID;
+					if (imageURL != string.Empty && !locked.Contains(imageURL))
+					{
+						locked.Add(imageURL);
+						StartCoroutine("InitLoad", imageURL);
+					}
 				}
 			}
-		}
+		});
 	}
 
 	public void OnEnabled()
@@ -793,7 +794,7 @@ public class AnnouncementModel : Singleton<AnnouncementModel>, ISavable<ISavable
 					allNewsCollected.Add(iAnnouncement);
 					item.CollectCallBack();
 				}
-				else
+				else if (result.GetValueOrDefault<string>("Error", string.Empty) == "AlreadyCollected")
 				{
 					Singleton<NotificationModel>.instance.ShowNotification(LocalizationModel.GetLocalizedString("ANNOUNCEMENT_ALREADY_COLLECTED"), 5);
 					allNewsCollected.Add(iAnnouncement);

@@ -87,7 +87,7 @@ public class AnalyticsModel : Singleton<AnalyticsModel>, ISavable<ISavableGlobal
 		// unity version
 		Dictionary<string, string> iPayLoad = new Dictionary<string, string>();
 		iPayLoad.Add("MinutesActive", GetMinutesPlayed());
-		iPayLoad.Add("DaysPlayed", GetDaysInactive());
+		iPayLoad.Add("DaysInactive", GetDaysInactive());
 		LogEvent("Tutorial." + tutorialID + ".Start", iPayLoad);
 	}
 
@@ -95,7 +95,7 @@ public class AnalyticsModel : Singleton<AnalyticsModel>, ISavable<ISavableGlobal
 		// unity version
 		Dictionary<string, string> iPayLoad = new Dictionary<string, string>();
 		iPayLoad.Add("MinutesActive", GetMinutesPlayed());
-		iPayLoad.Add("DaysPlayed", GetDaysInactive());
+		iPayLoad.Add("DaysInactive", GetDaysInactive());
 		LogEvent("Tutorial." + tutorialID + ".Finished", iPayLoad);
 	}
 

@@ -145,10 +145,6 @@ public class AnnouncementListItem : MonoBehaviour {
 				try {
 					var headerTex = www.texture;
 					if (headerTex != null) {
-						if (saveToDevice) {
-							File.WriteAllBytes(Path.Combine(Application.persistentDataPath + "/Announcement_Images", file), www.bytes);
-						}
-
 						Vector3 newScale = imageAnchor.localScale;
 						newScale.y = newScale.x * (headerTex.height / (float)headerTex.width);
 						imageAnchor.localScale = newScale;
@@ -162,9 +158,13 @@ public class AnnouncementListItem : MonoBehaviour {
 						imageAnchor.gameObject.SetActive(true);
 						
 						image.material.SetTexture("_MainTex", headerTex);
+
+						if (saveToDevice) {
+							File.WriteAllBytes(Path.Combine(Application.persistentDataPath + "/Announcement_Images", file), www.bytes);
+						}
 					}
 				} catch (Exception e) {
-
+					GHDebug.LogError(e.Message, this);
 				}
 				yield return new WaitForSeconds(0.1f);
 

@@ -88,12 +88,17 @@ public static class ServerAPI {
 	}
 
 	/// <summary>
-	/// Pays a post's reward ("Type:Amount", at least one) the first time; refuses after that.
+	/// Pays a post's reward ("Type:Amount", at least one) the first time; refuses after that with the
+	/// error AlreadyCollected. With no data file to read it fails with no answer, as a network error would.
 	/// </summary>
 	public static void CollectAnnouncementReward(int iAnnouncementID, Action<ServerResponse> iCallback) {
+		if (data == null && !File.Exists(file)) {
+			iCallback(new ServerResponse(false, new Dictionary<string, object>()));
+			return;
+		}
 		Dictionary<string, object> post = Posts().FirstOrDefault(p => (int)p["AnnouncementID"] == iAnnouncementID);
 		if (post == null || !collected.Add(iAnnouncementID)) {
-			iCallback(new ServerResponse(false, new Dictionary<string, object>()));
+			iCallback(new ServerResponse(false, new Dictionary<string, object> { { "Error", post == null ? "NoSuchAnnouncement" : "AlreadyCollected" } }));
 			return;
 		}
 		string[] reward = ((post.GetValueOrDefault("Reward") as string) ?? string.Empty).Split(':');

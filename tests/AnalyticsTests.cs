@@ -45,7 +45,7 @@ public class AnalyticsTests : GameTest {
 
 		Assert.Equal(new[] { "Custom:Event", "GameVersion:1:0:0", "Tutorial:Intro:Start", "Tutorial:Prestige:Finished", "Fairy:Shown", "Fairy:Clicked", "Fairy:Fat:Shown", "Fairy:Fat:Clicked", "FairyVideo:Gold:Shown", "FairyVideo:Gold:Accepted", "FairyVideo:Diamonds:WhaleShown", "FairyVideo:Diamonds:WhaleAccepted", "Prestige:2:130" }, GameAnalytics.sent.Select(e => e.Substring("Design ".Length)));
 		Assert.Equal("CustomEvent Custom.Event Key=", Analytics.sent[0]);
-		Assert.Equal("CustomEvent Tutorial.Intro.Start MinutesActive=" + (int)(GHTime.totalActiveGameTime / 60) + " DaysPlayed=0", Analytics.sent[2]);
+		Assert.Equal("CustomEvent Tutorial.Intro.Start MinutesActive=" + (int)(GHTime.totalActiveGameTime / 60) + " DaysInactive=0", Analytics.sent[2]);
 	}
 
 	[Fact]

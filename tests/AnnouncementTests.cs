@@ -12,7 +12,7 @@ public class AnnouncementTests : GameTest {
 
 		AnnouncementModel model = StartGame();
 
-		Assert.False(Directory.Exists(cache));
+		Assert.False(File.Exists(Path.Combine(cache, "old.png")));
 		Assert.Equal(new[] { 4, 3, 2, 1 }, IDs(model));
 		AnnouncementInfo welcome = model.allAnnoucements[3];
 		Assert.Equal(AnnouncementCategory.News, welcome.category);
@@ -23,7 +23,7 @@ public class AnnouncementTests : GameTest {
 	}
 
 	[Fact]
-	public void StartWithNoNewsCachesTheHeldPostsImages() {
+	public void StartCachesTheHeldPostsImages() {
 		string folder = Serve("", ClanPost(1, 10, "blank.png"), ClanPost(2, 5, "blank.png"));
 		Singleton<ClanModel>.instance.ChangeClan(new Clan("Dragons"), "You", ClanRole.Member);
 
@@ -161,6 +161,10 @@ public class AnnouncementTests : GameTest {
 	public void CollectGrantsOnceThenShowsCollected() {
 		AnnouncementModel model = StartGame();
 		AnnouncementListItem welcome = model.CreateAnnouncementPanel().listItems[3];
+		ServerAPI.dataFile = Path.Combine(Application.persistentDataPath, "unreachable.json");
+		welcome.collectButton.SimulateClick();
+		Assert.Empty(model.allNewsCollected);
+		ServerAPI.dataFile = sampleData;
 
 		welcome.collectButton.SimulateClick();
 		welcome.collectButton.gameObject.SetActive(true);
