@@ -135,6 +135,7 @@ public class AnnouncementTests : GameTest {
 	public void ListItemShowsThePostAndCachesItsImage() {
 		string folder = Serve("", News(1, 3000, "Diamonds:50", "blank.png"), News(4, 60, "RandomPetWithLevel:3"));
 		AnnouncementModel model = StartGame();
+		Directory.Delete(Path.Combine(Application.persistentDataPath, "Announcement_Images"), true);
 		AnnouncementListItem[] items = model.CreateAnnouncementPanel().listItems.ToArray();
 
 		Assert.Equal(new[] { "T4", "D4", "1h ago", "Announcement_News", "Reward: Lv. 3 <sprite=\"textSprites\" index=8>" }, new[] { items[0].title.text, items[0].desc.text, items[0].time.text, items[0].icon.spriteName, items[0].collectTypeText.text });
