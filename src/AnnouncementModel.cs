@@ -262,8 +262,8 @@ public class AnnouncementModel : Singleton<AnnouncementModel>, ISavable<ISavable
 		int count = 0;
 		foreach (AnnouncementInfo info in allAnnoucements)
 		{
-			AnnouncementListType iCategory = GetAnnouncementListType(info.category);
-			switch (iCategory)
+			AnnouncementListType listType = GetAnnouncementListType(info.category);
+			switch (listType)
 			{
 				case AnnouncementListType.Clan:
 				{
@@ -414,14 +414,14 @@ public class AnnouncementModel : Singleton<AnnouncementModel>, ISavable<ISavable
 						allAnnoucements.Add(info);
 					}
 					//save off the last got time.
-					AnnouncementListType iTab = GetAnnouncementListType(info.category);
+					AnnouncementListType listType = GetAnnouncementListType(info.category);
 					// News progress is tracked by time and clan progress by ID, which is why the
 					// two tabs count unseen items differently in GetNewAnnouncementCount.
-					if (iTab == AnnouncementListType.News)
+					if (listType == AnnouncementListType.News)
 					{
 						lastGotTime = GHTime.currentTimeUTC;
 					}
-					else if (iTab == AnnouncementListType.Clan)
+					else if (listType == AnnouncementListType.Clan)
 					{
 						lastGotID = info.announcementID;
 					}
@@ -524,8 +524,8 @@ public class AnnouncementModel : Singleton<AnnouncementModel>, ISavable<ISavable
 		}
 		if (readFromThis.ContainsKey("allNewsCollected"))
 		{
-			List<object> loadRemove = readFromThis.GetValueOrDefault<List<object>>("allNewsCollected", null);
-			foreach (object value in loadRemove)
+			List<object> loadCollected = readFromThis.GetValueOrDefault<List<object>>("allNewsCollected", null);
+			foreach (object value in loadCollected)
 			{
 				int intVal = (int)value;
 				if (!allNewsCollected.Contains(intVal))
@@ -755,8 +755,8 @@ public class AnnouncementModel : Singleton<AnnouncementModel>, ISavable<ISavable
 			return string.Empty;
 		}
 		ClanRole role = Singleton<ClanModel>.instance.player.clanRole;
-		string roleColor = ClanModel.GetClanRoleSprite(role);
-		return Singleton<ClanModel>.instance.player.playerName + " " + roleColor;
+		string roleSprite = ClanModel.GetClanRoleSprite(role);
+		return Singleton<ClanModel>.instance.player.playerName + " " + roleSprite;
 	}
 
 	public void UpdateLastSeenTime()
